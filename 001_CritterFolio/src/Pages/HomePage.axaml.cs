@@ -55,10 +55,13 @@ public partial class HomePage : Page
                 button.IsVisible = false;
             }
         }
+
+        NoResultsLabel.IsVisible = !CritterStack.Children.Any(child => child.IsVisible);
     }
 
     private void ResetCritterStackVisibility()
     {
+        NoResultsLabel.IsVisible = false;
         foreach (Control child in CritterStack.Children)
         {
             if (child is ProfileButton button)
@@ -83,6 +86,7 @@ public partial class HomePage : Page
     {
         // Cleared before loading so buttons from an earlier Refresh are not shown twice.
         CritterStack.Children.Clear();
+        NoResultsLabel.IsVisible = false;
         try
         {
             List<Critter> critters = await DatabaseService.GetAllCritters();
