@@ -93,16 +93,21 @@ public partial class CritterPage : Page
             DocumentStack.Children.Clear();
             foreach (Document document in documents)
             {
-                var item = new DocumentItem();
-                item.Init(document);
-                item.DocumentWasDeleted += (_, _) => DocumentStack.Children.Remove(item);
-                DocumentStack.Children.Add(item);
+                AddDocumentItem(document);
             }
         }
         catch (Exception exception)
         {
             Console.WriteLine(exception);
         }
+    }
+
+    private void AddDocumentItem(Document document)
+    {
+        var item = new DocumentItem();
+        item.Init(document);
+        item.DocumentWasDeleted += (_, _) => DocumentStack.Children.Remove(item);
+        DocumentStack.Children.Add(item);
     }
 
     private async Task<IStorageFile?> PickFile(string title, IReadOnlyList<FilePickerFileType>? fileTypes)
@@ -194,9 +199,10 @@ public partial class CritterPage : Page
                 await input.CopyToAsync(output);
             }
 
-            await DatabaseService.AddDocument(new Document { CritterId = _critter.Id, Name = file.Name, Path = copyPath });
+            var document = new Document { CritterId = _critter.Id, Name = file.Name, Path = copyPath };
+            await DatabaseService.AddDocument(document);
             Logger.LogToFile($"Document {file.Name} was added");
-            RefreshLists();
+            AddDocumentItem(document);
         }
         catch (Exception exception)
         {
