@@ -47,8 +47,6 @@ public partial class TestPage : Page
             // only known after the first two inserts.
             var toriel = await DatabaseService.GetCritter("Toriel");
             var polities = await DatabaseService.GetCritter("Polities");
-            var torielId = toriel.Id;
-            var politiesId = polities.Id;
             
             await DatabaseService.AddCritter(new Critter
             {
@@ -56,8 +54,8 @@ public partial class TestPage : Page
                 DateOfBirth = new DateTime(2025, 4, 5),
                 Gender = Gender.Male,
                 Notes = "Polities' first son. Named after Jessie from The Last Of Us.",
-                MotherId = torielId,
-                FatherId = politiesId
+                MotherId = toriel.Id,
+                FatherId = polities.Id
             });
         }
         catch (Exception exception)
