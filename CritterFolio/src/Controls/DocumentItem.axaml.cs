@@ -72,7 +72,7 @@ public partial class DocumentItem : UserControl
         if (!System.IO.File.Exists(_document.Path))
         {
             await DialogHelper.ShowMessage("Document does not exist");
-            CritterFolio.Services.Logger.LogToFile("Document does not exist");
+            Logger.LogToFile("Document does not exist");
             return;
         }
 
@@ -80,7 +80,7 @@ public partial class DocumentItem : UserControl
         if (topLevel?.Launcher == null)
         {
             await DialogHelper.ShowMessage("Launcher unavailable");
-            CritterFolio.Services.Logger.LogToFile("Launcher unavailable");
+            Logger.LogToFile("Launcher unavailable");
             return;
         }
 
@@ -94,7 +94,7 @@ public partial class DocumentItem : UserControl
             if (file == null)
             {
                 await DialogHelper.ShowMessage("Unable to access document");
-                CritterFolio.Services.Logger.LogToFile("Unable to access document");
+                Logger.LogToFile("Unable to access document");
                 return;
             }
 
@@ -107,13 +107,13 @@ public partial class DocumentItem : UserControl
             }
 
             await DialogHelper.ShowMessage("Couldn't open file");
-            CritterFolio.Services.Logger.LogToFile($"[ERROR] Couldn't open file: {_document.Path}");
+            Logger.LogToFile($"[ERROR] Couldn't open file: {_document.Path}");
         }
         catch (Exception ex)
         {
             await DialogHelper.ShowMessage(
                 $"[ERROR] Couldn't open {_document.Path}: Due to current limitations with Android's newer external permissions policies. This will be fixed in a later release.");
-            CritterFolio.Services.Logger.LogToFile($"[ERROR] Couldn't open file: {ex.Message}");
+            Logger.LogToFile($"[ERROR] Couldn't open file: {ex.Message}");
         }
     }
 }
