@@ -36,7 +36,7 @@ public class MainActivity : AvaloniaMainActivity<App>
         // Call the Avalonia navigation logic
 
         if(Sys.Navigation is not null
-        && Sys.Navigation!.IsLastPage())
+        && Sys.Navigation.IsLastPage())
         {   
             // check if it is a single-view application lifetime
             if(Avalonia.Application.Current?.ApplicationLifetime is Avalonia.Controls.ApplicationLifetimes.ISingleViewApplicationLifetime)
