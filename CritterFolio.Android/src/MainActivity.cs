@@ -60,7 +60,7 @@ public class MainActivity : AvaloniaMainActivity<App>
 
         // API level 33 split storage reading into per-media permissions, so newer devices ask for
         // images and video instead of external storage.
-        if ((int)Build.VERSION.SdkInt >= 33) // Android 13+
+        if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu) // Android 13+
         {
             requiredPermissions = new[]
             {

@@ -14,7 +14,7 @@ using Avalonia.VisualTree;
 using CritterFolio;
 using CritterFolio.Android;
 
-if (args.Length > 0) Build.VERSION.SdkInt = int.Parse(args[0]);
+if (args.Length > 0) Build.VERSION.SdkInt = (BuildVersionCodes)int.Parse(args[0]);
 var activity = new MainActivity();
 activity.PerformCreate(null);
 

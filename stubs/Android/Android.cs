@@ -60,8 +60,14 @@ namespace Android.OS
     {
         public static class VERSION
         {
-            public static int SdkInt { get; set; } = 34;
+            public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.UpsideDownCake;
         }
+    }
+
+    public enum BuildVersionCodes
+    {
+        Tiramisu = 33,
+        UpsideDownCake = 34
     }
 }
 
